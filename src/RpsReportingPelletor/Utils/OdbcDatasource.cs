@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
@@ -11,7 +12,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
       //select source
       [DllImport("odbc32.dll")]
       public static extern int SQLDataSources
-         (int EnvHandle,
+         (IntPtr EnvHandle,
          int Direction,
          StringBuilder ServerName,
          int ServerNameBufferLenIn,
@@ -22,7 +23,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
 
       //allocate memory
       [DllImport("odbc32.dll")]
-      public static extern int SQLAllocEnv(ref int EnvHandle);
+      public static extern int SQLAllocEnv(ref IntPtr EnvHandle);
 
       #endregion
 
@@ -38,7 +39,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
       {
          List<OdbcDatasource> items = new List<OdbcDatasource>();
 
-         int EnvHandle = 0;
+         IntPtr EnvHandle = IntPtr.Zero;
          if (SQLAllocEnv(ref EnvHandle) != -1)
          {
             int ReturnCode;
