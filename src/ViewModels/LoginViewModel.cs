@@ -61,10 +61,12 @@ namespace Zalvario.Rps.Reporting.Pelletor.ViewModels
         {
             try
             {
+                SaveUserPreferences();
                 if (IsOffline)
                 {
                     DialogService.GetFolderName("Select the Offline folder", folder =>
                     {
+                        OfflineFolderPath = folder;
                         _mainWindow.CurrentViewModel = new ReportViewModel(this, _mainWindow, folder);
                     }, () => { }, OfflineFolderPath);
                 }
