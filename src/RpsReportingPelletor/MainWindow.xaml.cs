@@ -13,4 +13,10 @@ public partial class MainWindow
 
         ((ViewModelBase)DataContext).RequestClose += (o, e) => this.Close();
     }
+
+    private void WhenPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+    {
+        var passwordBox = (System.Windows.Controls.PasswordBox)sender;
+        ((ViewModels.LoginViewModel)passwordBox.DataContext).Password = passwordBox.Password;
+    }
 }
