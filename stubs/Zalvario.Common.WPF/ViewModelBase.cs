@@ -36,15 +36,14 @@ namespace Zalvario.Common.WPF.ViewModelBase.Classes
         /// <summary>
         /// Sets the field and raises PropertyChanged for the calling property, only when the value changes.
         /// </summary>
-        protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        protected void SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
             {
-                return false;
+                return;
             }
             field = value;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-            return true;
         }
     }
 }
