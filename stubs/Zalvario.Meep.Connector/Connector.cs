@@ -50,10 +50,7 @@ namespace Zalvario.Meep.Connector
         {
             await Task.Delay(pollingRate, cancellationToken);
 
-            string folder = Environment.GetEnvironmentVariable("MEEP_REPORTS_FOLDER");
-            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
-                return Error("MEEP_REPORTS_FOLDER " + folder);
-            string path = Path.Combine(folder, fileName);
+            string path = Path.Combine(Environment.GetEnvironmentVariable("MEEP_REPORTS_FOLDER") ?? "", fileName);
             if (!File.Exists(path))
                 return Error(path);
             JToken entry = JArray.Parse(File.ReadAllText(path)).FirstOrDefault(e => (string)e["Database"] == company);
