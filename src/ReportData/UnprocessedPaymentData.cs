@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 
-namespace Zalvario.Rps.Reporting.Pelletor.Reports
+namespace Zalvario.Rps.Reporting.Pelletor.ReportData
 {
     /// <summary>
     /// Container that holds all information relevant to Unprocessed Payments report.

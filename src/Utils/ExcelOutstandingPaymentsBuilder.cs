@@ -6,7 +6,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Zalvario.Rps.Reporting.Pelletor.ReportData;
-using Zalvario.Rps.Reporting.Pelletor.Reports;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using Zalvario.Common.WPF.ViewModelBase.Classes;
-using Zalvario.Rps.Reporting.Pelletor.Reports;
+using Zalvario.Rps.Reporting.Pelletor.ReportData;
 using Newtonsoft.Json.Linq;
 
 namespace Zalvario.Rps.Reporting.Pelletor.ViewModels
