@@ -63,7 +63,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          foreach (JToken client in rawData)
          {
             string dbName = client["Database"].Value<string>();
-            string CompanyName = client["CompanyName"].Value<string>();
+            string companyName = client["CompanyName"].Value<string>();
             
 
             JToken report = client["report"];
@@ -71,8 +71,8 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
             {
                ExcelPaymentMethodsInfo info = new ExcelPaymentMethodsInfo();
                customerRow.Database = dbName;
-               customerRow.CompanyName = CompanyName;
-               info.Company_Name = CompanyName;
+               customerRow.CompanyName = companyName;
+               info.Company_Name = companyName;
                info.Customer_Vendor_ID = customerRow.CustomerVendorId;
                info.Vendor_Name = customerRow.VendorName;
                info.Default_Payment_Method = customerRow.DefaultPaymentMethod;
@@ -143,15 +143,15 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          foreach (JToken client in rawData)
          {
             string dbName = client["Database"].Value<string>();
-            string CompanyName = client["CompanyName"].Value<string>();
+            string companyName = client["CompanyName"].Value<string>();
          
             JToken report = client["report"];
             foreach (UnprocessedPaymentData customerRow in UnprocessedPaymentData.GetUnprocessedPayments(report))
             {
                ExcelUnprocessedNVPInfo info = new ExcelUnprocessedNVPInfo();
                customerRow.Database = dbName;
-               customerRow.CompanyName = CompanyName;
-               info.Company_Name = CompanyName;
+               customerRow.CompanyName = companyName;
+               info.Company_Name = companyName;
                info.Vendor_Number = customerRow.VendorNumber;
                info.Vendor_Name = customerRow.VendorName;
                info.Payment_Date = customerRow.IssueDate;
@@ -164,7 +164,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
    }
    public class ExcelOutstandingChecksInfo
    {
-      private static List<ExcelOutstandingChecksInfo> OustandingChecksInfo = new List<ExcelOutstandingChecksInfo>();
+      private static List<ExcelOutstandingChecksInfo> OutstandingChecksInfo = new List<ExcelOutstandingChecksInfo>();
       public string Company_Name { get; set; }
       public string Vendor_Number { get; set; }
       public string Vendor_Name { get; set; }
@@ -191,7 +191,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          oSheet.Cells["C1"].Style.Font.Size = 24;
 
          //insert List
-         oSheet.Cells[3, 1].LoadFromCollection<ExcelOutstandingChecksInfo>(OustandingChecksInfo, true);
+         oSheet.Cells[3, 1].LoadFromCollection<ExcelOutstandingChecksInfo>(OutstandingChecksInfo, true);
 
          //Set bold to header
          oSheet.Row(3).Style.Font.Bold = true;
@@ -214,8 +214,8 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
       }
       public bool AddOutstandingChecksInfo(JArray rawData)
       {
-         OustandingChecksInfo.Clear();
-         OustandingChecksInfo.AddRange(GetExcelOutstandingChecksData(rawData));
+         OutstandingChecksInfo.Clear();
+         OutstandingChecksInfo.AddRange(GetExcelOutstandingChecksData(rawData));
          return true;
       }
 
@@ -224,15 +224,15 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          foreach (JToken client in rawData)
          {
             string dbName = client["Database"].Value<string>();
-            string CompanyName = client["CompanyName"].Value<string>();
+            string companyName = client["CompanyName"].Value<string>();
             
             JToken report = client["report"];
             foreach (OutstandingCheckData customerRow in OutstandingCheckData.GetOutstandingChecks(report))
             {
                ExcelOutstandingChecksInfo info = new ExcelOutstandingChecksInfo();
                customerRow.Database = dbName;
-               customerRow.CompanyName = CompanyName;
-               info.Company_Name = CompanyName;
+               customerRow.CompanyName = companyName;
+               info.Company_Name = companyName;
                info.Vendor_Number = customerRow.VendorNumber;
                info.Vendor_Name = customerRow.VendorName;
                info.Check_Number = customerRow.CheckNumber;
@@ -252,12 +252,12 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
       public ExcelPaymentMethodsInfo ExcelPaymentMethodsInfo { get; set; }
       private bool _includeOutstandingChecks;
       private bool _includeUnprocessedNVP;
-      private bool _includPaymentMethods;
-      public bool InitializeOutstandingPaymentsSheet(string fileName, bool includeOutstandingChecks, bool includeUnprocessedNVP,  bool includPaymentMethods, out string errorMessage)
+      private bool _includePaymentMethods;
+      public bool InitializeOutstandingPaymentsSheet(string fileName, bool includeOutstandingChecks, bool includeUnprocessedNVP,  bool includePaymentMethods, out string errorMessage)
       {
          _includeOutstandingChecks = includeOutstandingChecks;
          _includeUnprocessedNVP = includeUnprocessedNVP;
-         _includPaymentMethods = includPaymentMethods;
+         _includePaymentMethods = includePaymentMethods;
          try
          {
             OpenTheWorkbook(fileName);
@@ -270,7 +270,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
             {
                ExcelUnprocessedNVPInfo = new ExcelUnprocessedNVPInfo();
             }
-            if (_includPaymentMethods)
+            if (_includePaymentMethods)
             {
                ExcelPaymentMethodsInfo = new ExcelPaymentMethodsInfo();
             }
@@ -359,7 +359,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          int colNumber = 0, exp = 1;
          for (int i = upColumnName.Length - 1; i >= 0; i--)
          {
-            colNumber += ((int)upColumnName[i] - 64) * exp;
+            colNumber += (upColumnName[i] - 64) * exp;
             exp *= 26;
          }
 
