@@ -66,7 +66,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
         /// Takes in raw Json Object and collects this reports key data from it.
         /// </summary>
         /// <param name="json">Json Object</param>
-        public OutstandingCheckData(Newtonsoft.Json.Linq.JToken json)
+        public OutstandingCheckData(JToken json)
         {
             Database = json["Database"]?.Value<string>();
             CompanyName = json["CompanyName"]?.Value<string>();
@@ -85,7 +85,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
         /// </summary>
         /// <param name="json">Json string</param>
         /// <returns>List of <see cref="OutstandingCheckData"/></returns>
-        public static IEnumerable<OutstandingCheckData> GetOutstandingChecks(Newtonsoft.Json.Linq.JToken json)
+        public static IEnumerable<OutstandingCheckData> GetOutstandingChecks(JToken json)
         {
             var checks = json.SelectToken("$.OutstandingChecks");
             if(checks is JArray array)

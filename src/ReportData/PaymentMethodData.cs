@@ -53,8 +53,8 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
         /// Takes in raw Json Object and collects this reports key data from it.
         /// </summary>
         /// <param name="json">Json Object</param>
-        /// <param name="AcceptedPaymentMethodsParm">Takes in a string of all accepted payment methods seperated by comma</param>
-        public PaymentMethodData(Newtonsoft.Json.Linq.JToken json, string AcceptedPaymentMethodsParm)
+        /// <param name="acceptedPaymentMethods">Takes in a string of all accepted payment methods seperated by comma</param>
+        public PaymentMethodData(JToken json, string acceptedPaymentMethods)
         {
             Database = json["Database"]?.Value<string>();
             CompanyName = json["CompanyName"]?.Value<string>();
@@ -62,30 +62,30 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
             VendorName = json["VendorName"]?.Value<string>();
             DefaultPaymentMethod = json["DefaultPaymentMethod"]?.Value<string>();
             NvpDateUpdated = json["NvpDateUpdated"]?.Value<DateTime>() ?? new DateTime();
-            AcceptedPaymentMethods = AcceptedPaymentMethodsParm;
+            AcceptedPaymentMethods = acceptedPaymentMethods;
         }
 
-        public static IEnumerable<PaymentMethodData> GetPaymentMethods(Newtonsoft.Json.Linq.JToken json)
+        public static IEnumerable<PaymentMethodData> GetPaymentMethods(JToken json)
         {
             string tempCombinedList = "";
             bool appendNoComma = true;
             if (json is JArray array)
                 foreach (var token in array)
                 {
-                    var token2 = token["AcceptedPaymentMethods"];
+                    var acceptedPaymentMethods = token["AcceptedPaymentMethods"];
                     tempCombinedList = "";
                     appendNoComma = true;
 
-                    foreach (var token3 in token2)
+                    foreach (var paymentMethod in acceptedPaymentMethods)
                     {
                         if (appendNoComma)
                         {
-                            tempCombinedList += (token3)?.ToString();
+                            tempCombinedList += paymentMethod?.ToString();
                             appendNoComma = false;
                         }
                         else
                         {
-                            tempCombinedList += "," + (token3)?.ToString();
+                            tempCombinedList += "," + paymentMethod?.ToString();
                         }
                     }
                     yield return new PaymentMethodData(token, tempCombinedList);

@@ -50,7 +50,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
         /// Takes in raw Json Object and collects this reports key data from it.
         /// </summary>
         /// <param name="json">Json Object</param>
-        public UnprocessedPaymentData(Newtonsoft.Json.Linq.JToken json)
+        public UnprocessedPaymentData(JToken json)
         {
             Database = json["Database"]?.Value<string>();
             CompanyName = json["CompanyName"]?.Value<string>();
@@ -66,7 +66,7 @@ namespace Zalvario.Rps.Reporting.Pelletor.ReportData
         /// </summary>
         /// <param name="json">Json string</param>
         /// <returns>List of <see cref="UnprocessedPaymentData"/></returns>
-        public static IEnumerable<UnprocessedPaymentData> GetUnprocessedPayments(Newtonsoft.Json.Linq.JToken json)
+        public static IEnumerable<UnprocessedPaymentData> GetUnprocessedPayments(JToken json)
         {
             var payments = json.SelectToken("$.Payments");
             if(payments is JArray array)
