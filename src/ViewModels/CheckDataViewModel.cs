@@ -32,11 +32,11 @@ namespace Zalvario.Rps.Reporting.Pelletor.ViewModels
                 string databaseName = item["Database"].Value<string>();
                 string companyName = item["CompanyName"].Value<string>();
 
-                foreach (var vendor in OutstandingCheckData.GetOutstandingChecks(item["report"]))
+                foreach (var check in OutstandingCheckData.GetOutstandingChecks(item["report"]))
                 {
-                    vendor.Database = databaseName;
-                    vendor.CompanyName = companyName;
-                    ListOfChecks.Add(vendor);
+                    check.Database = databaseName;
+                    check.CompanyName = companyName;
+                    ListOfChecks.Add(check);
                 }
             }
         }

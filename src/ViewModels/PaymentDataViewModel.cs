@@ -33,11 +33,11 @@ namespace Zalvario.Rps.Reporting.Pelletor.ViewModels
                 string databaseName = item["Database"].Value<string>();
                 string companyName = item["CompanyName"].Value<string>();
 
-                foreach (var vendor in UnprocessedPaymentData.GetUnprocessedPayments(item["report"]))
+                foreach (var payment in UnprocessedPaymentData.GetUnprocessedPayments(item["report"]))
                 {
-                    vendor.Database = databaseName;
-                    vendor.CompanyName = companyName;
-                    ListOfPayments.Add(vendor);
+                    payment.Database = databaseName;
+                    payment.CompanyName = companyName;
+                    ListOfPayments.Add(payment);
                 }
             }
         }

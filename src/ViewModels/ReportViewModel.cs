@@ -158,20 +158,20 @@ namespace Zalvario.Rps.Reporting.Pelletor.ViewModels
         #endregion
 
         #region Constructors and destructors
-        public ReportViewModel(LoginViewModel loginVwM, MainWindowViewModel mainWindow, SqlConnection sqlConnection):
-            this(loginVwM, mainWindow)
+        public ReportViewModel(LoginViewModel loginViewModel, MainWindowViewModel mainWindow, SqlConnection sqlConnection):
+            this(loginViewModel, mainWindow)
         {
-            CompanySelector = new CompanyListViewModel(loginVwM, mainWindow, sqlConnection);
+            CompanySelector = new CompanyListViewModel(loginViewModel, mainWindow, sqlConnection);
         }
-        public ReportViewModel(LoginViewModel loginVwM, MainWindowViewModel mainWindow, string folderName):
-            this(loginVwM, mainWindow)
+        public ReportViewModel(LoginViewModel loginViewModel, MainWindowViewModel mainWindow, string folderName):
+            this(loginViewModel, mainWindow)
         {
-            CompanySelector = new CompanyListViewModel(loginVwM, mainWindow, folderName);
+            CompanySelector = new CompanyListViewModel(loginViewModel, mainWindow, folderName);
         }
 
-        private ReportViewModel(LoginViewModel loginVwM, MainWindowViewModel mainWindow):base(null)
+        private ReportViewModel(LoginViewModel loginViewModel, MainWindowViewModel mainWindow):base(null)
         {
-            _loginViewModel = loginVwM;
+            _loginViewModel = loginViewModel;
             _mainWindow = mainWindow;
 
             ReportList = ReportsHandler.ReportNames();
