@@ -44,16 +44,16 @@ namespace Zalvario.Rps.Reporting.Pelletor.Utils
          {
             int ReturnCode;
             StringBuilder DatasourceName = new StringBuilder(1024);
-            StringBuilder DesString = new StringBuilder(1024);
-            int NameLength2 = 0;
-            int DesLength2 = 0;
+            StringBuilder Description = new StringBuilder(1024);
+            int NameLength = 0;
+            int DescriptionLength = 0;
             ushort SQL_FETCH_FIRST_SYSTEM = 32;
-            ReturnCode = SQLDataSources(EnvHandle, SQL_FETCH_FIRST_SYSTEM, DatasourceName, DatasourceName.Capacity, ref NameLength2, DesString, DesString.Capacity, ref DesLength2);
+            ReturnCode = SQLDataSources(EnvHandle, SQL_FETCH_FIRST_SYSTEM, DatasourceName, DatasourceName.Capacity, ref NameLength, Description, Description.Capacity, ref DescriptionLength);
             while (ReturnCode == 0)
             {
                items.Add(new OdbcDatasource() { Name = DatasourceName.ToString(), ServerName = DatasourceName.ToString() });
                ushort SQL_FETCH_NEXT = 1;
-               ReturnCode = SQLDataSources(EnvHandle, SQL_FETCH_NEXT, DatasourceName, DatasourceName.Capacity, ref NameLength2, DesString, DesString.Capacity, ref DesLength2);
+               ReturnCode = SQLDataSources(EnvHandle, SQL_FETCH_NEXT, DatasourceName, DatasourceName.Capacity, ref NameLength, Description, Description.Capacity, ref DescriptionLength);
             }
          }
 
