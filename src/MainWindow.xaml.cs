@@ -3,7 +3,7 @@ using ViewModelBase = Zalvario.Common.WPF.ViewModelBase.Classes.ViewModelBase;
 
 namespace Zalvario.Rps.Reporting.Pelletor;
 /// <summary>
-/// Interaction logic for MainWindow.xam
+/// Interaction logic for MainWindow.xaml
 /// </summary>
 public partial class MainWindow
 {

@@ -9,7 +9,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Collections.Generic;
-// Reporting-specific using statements
 using Zalvario.Rps.Reporting.Pelletor.ViewModels;
 using Zalvario.Rps.Reporting.Pelletor.ReportData;
 
